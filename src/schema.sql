@@ -1,0 +1,14 @@
+CREATE TABLE CD_EventNumHits (AgentID INT, EventTypeNumber INT, numHits INT);
+CREATE TABLE CD_Events (AgentID INT, EventTypeNumber INT, ResourceTypeNumber INT, ResourceHash VARCHAR(255), EventExpired CHAR(1));
+CREATE TABLE CD_EventTypes (EventTypeNumber INT, TypeDescription VARCHAR(255), LevelNumber INT);
+CREATE TABLE CD_StandardEventLabel (EventTypeNumber INT, Optional01Label VARCHAR(255), Optional02Label VARCHAR(255), Optional03Label VARCHAR(255), Optional04Label VARCHAR(255), Optional05Label VARCHAR(255), Optional06Label VARCHAR(255));
+CREATE TABLE CA_Events (AgentID INT, EventTypeNumber INT, ResourceTypeNumber INT, EventExpired CHAR(1));
+CREATE TABLE CA_EventTypes (EventTypeNumber INT, TypeDescription VARCHAR(255));
+CREATE TABLE CA_StandardEventLabel (EventTypeNumber INT, Optional01Label VARCHAR(255), Optional02Label VARCHAR(255), Optional03Label VARCHAR(255), Optional04Label VARCHAR(255), Optional05Label VARCHAR(255), Optional06Label VARCHAR(255));
+CREATE TABLE SC_Events (AgentID INT, EventTypeNumber INT, ResourceTypeNumber INT, EventExpired CHAR(1));
+CREATE TABLE SC_EventTypes (EventTypeNumber INT, TypeName VARCHAR(255), TypeLevelNumber INT);
+CREATE TABLE SC_StandardEventLabel (EventTypeNumber INT, Optional01Label VARCHAR(255), Optional02Label VARCHAR(255), Optional03Label VARCHAR(255), Optional04Label VARCHAR(255), Optional05Label VARCHAR(255), Optional06Label VARCHAR(255));
+CREATE TABLE ResourceTypes (TypeNumber INT, TypeDescription VARCHAR(255));
+CREATE TABLE Agents (AgentID INT, Hostname VARCHAR(255));
+CREATE TABLE AgentScanStatus (AgentID INT, SuccessRun CHAR(1), Reason VARCHAR(1024));
+CREATE TABLE IpToLocation (StartNum BIGINT, EndNum BIGINT, LocationIdNum INT);
