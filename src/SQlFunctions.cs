@@ -376,7 +376,7 @@ namespace ScanningFramework
       }
 
       /// <summary>
-      /// Returns true only when a stored SuccessRun starts with "N"; a missing row, "Y" or any
+      /// Returns true only when a stored SuccessRun starts with "Y"; a missing row, "N" or any
       /// error gives false.
       /// </summary>
       public bool getScanStatus(string currentClientID)
@@ -395,7 +395,7 @@ namespace ScanningFramework
             if (sqlReader.HasRows)
             {
                sqlReader.Read();
-               if (sqlReader.GetString(0).ToUpper().StartsWith("N"))
+               if (sqlReader.GetString(0).ToUpper().StartsWith("Y"))
                   wasSuccess = true;
             }
             sqlReader.Close();
