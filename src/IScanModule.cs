@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Globals;
-using Globals.Logger;
 
 
 namespace ScanningFramework {

@@ -1,4 +1,3 @@
-using Globals;
 
 namespace ScanningFramework {
     /// <summary>

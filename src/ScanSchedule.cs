@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using Globals;
-using Globals.Logger;
 using ScanningFramework;
 
 namespace ScanningFramework {
