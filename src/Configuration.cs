@@ -35,7 +35,7 @@ namespace ScanningFramework
             ModuleSetting ms = (ModuleSetting)Attribute.GetCustomAttribute(t, typeof(ModuleSetting));
 
             // look for the specific configuration data fields annotated with ConfigSetting attribute //
-            FieldInfo[] fields = t.GetFields();
+            FieldInfo[] fields = t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
             object[] attrs;
             foreach (FieldInfo field in fields)
             {
@@ -73,8 +73,6 @@ namespace ScanningFramework
                                 catch { }
                                 break;
 
-                            // keyword and externalConfigFileList have no case in this switch, so
-                            // fields of those types are never read here.
                             case ConfigSetting.DataType.integer:
 
                                 // grab the config data from the file based upon
@@ -91,6 +89,7 @@ namespace ScanningFramework
 
                             case ConfigSetting.DataType.charString:
                             case ConfigSetting.DataType.filePath:
+                            case ConfigSetting.DataType.keyword:
                                 String tmpString = getConfigSettingString(cfgName, fileName);
 
                                 // indicates a problem //
@@ -104,6 +103,7 @@ namespace ScanningFramework
                             case ConfigSetting.DataType.directoryList:
                             case ConfigSetting.DataType.fileExtList:
                             case ConfigSetting.DataType.charList:
+                            case ConfigSetting.DataType.externalConfigFileList:
                             case ConfigSetting.DataType.registryList:
                             case ConfigSetting.DataType.keywordList:
                                 List<String> tmpStrArr = getConfigSettingList(cfgName, fileName);
