@@ -13,7 +13,7 @@ namespace ScanningFramework
         public enum MessageType : int { Debug = 1, Informational = 2, Warning = 3, RecoverableError = 4, CriticalError = 5 };
 
         private Object locker;
-        private string logDir = ".\\logs";
+        private string logDir = Path.Combine(".", "logs");
 
         public Logger(string logDir)
         {
@@ -42,7 +42,7 @@ namespace ScanningFramework
                 try
                 {
                     // clear the current log by creating a new file with same name
-                    FileStream fs = new FileStream(logDir + "\\Info-" + moduleName + ".log",
+                    FileStream fs = new FileStream(Path.Combine(logDir, "Info-" + moduleName + ".log"),
                         FileMode.Truncate, FileAccess.Write);
                     fs.Close();
 
@@ -61,7 +61,7 @@ namespace ScanningFramework
             {
                 try
                 {
-                    FileStream fs = new FileStream(logDir + "\\Info-" + moduleName + ".log",
+                    FileStream fs = new FileStream(Path.Combine(logDir, "Info-" + moduleName + ".log"),
                         FileMode.Append, FileAccess.Write);
                     StreamWriter sw = new StreamWriter(fs);
                     // The timestamp uses the short date and time formats of the current culture,

@@ -32,9 +32,9 @@ namespace ScanningFramework
          {
             // The path is relative to the process working directory, not the assembly location.
             // Any read failure leaves the default string in place.
-            if (File.Exists("..\\connection-string.txt"))
+            if (File.Exists(Path.Combine("..", "connection-string.txt")))
             {
-               connectionString = File.ReadAllText("..\\connection-string.txt");
+               connectionString = File.ReadAllText(Path.Combine("..", "connection-string.txt"));
             }
 
          }

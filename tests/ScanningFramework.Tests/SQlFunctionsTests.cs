@@ -26,6 +26,24 @@ public class SQlFunctionsTests
         }
     }
 
+    [Fact]
+    public void ConnectionStringIsReadFromTheFolderAbove()
+    {
+        string top = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+        File.WriteAllText(Path.Combine(top, "connection-string.txt"), sql.ConnectionString);
+        Exec("INSERT INTO Agents VALUES (5, 'host-five');");
+        string cwd = Directory.GetCurrentDirectory();
+        try
+        {
+            Directory.SetCurrentDirectory(Directory.CreateDirectory(Path.Combine(top, "agent")).FullName);
+            Assert.Equal("host-five", new SQlFunctions().getAgentName(5));
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(cwd);
+        }
+    }
+
     private const string Labels = "'l1', 'l2', 'l3', 'l4', 'l5', 'l6'";
 
     [Fact]
