@@ -24,7 +24,7 @@ namespace Dart.PowerTCP.Zip
             Name = path;
         }
 
-        public string Name { get; set; }
+        public string Name { get; }
     }
 
     public class Archive : IDisposable
