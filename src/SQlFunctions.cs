@@ -129,14 +129,14 @@ namespace ScanningFramework
 
          string eventTypeNumber = "";
 
-         SqlConnection conn = new SqlConnection(connectionString);
+         using SqlConnection conn = new SqlConnection(connectionString);
          SqlCommand cmd = conn.CreateCommand();
          conn.Open();
          cmd.CommandText = "SELECT [EventTypeNumber]   "
                            + "FROM [Telvefen].[dbo].[CD_EventTypes] "
                            + " WHERE TypeDescription = @eventType;";
          cmd.Parameters.AddWithValue("@eventType", eventType ?? "");
-         SqlDataReader myReader = cmd.ExecuteReader();
+         using SqlDataReader myReader = cmd.ExecuteReader();
          myReader.Read();
          eventTypeNumber = myReader["EventTypeNumber"].ToString();
          myReader.Close();
@@ -182,14 +182,14 @@ namespace ScanningFramework
          string[] eventLabels = new string[6];
          try
          {
-            SqlConnection conn = new SqlConnection(connectionString);
+            using SqlConnection conn = new SqlConnection(connectionString);
             SqlCommand cmd = conn.CreateCommand();
             conn.Open();
             cmd.CommandText = "SELECT Optional01Label, Optional02Label, Optional03Label, Optional04Label, Optional05Label, Optional06Label  "
                               + "FROM CD_StandardEventLabel "
                               + " WHERE EventTypenumber = @eventType;";
             cmd.Parameters.AddWithValue("@eventType", eventType ?? "");
-            SqlDataReader myReader = cmd.ExecuteReader();
+            using SqlDataReader myReader = cmd.ExecuteReader();
             myReader.Read();
             eventLabels[0] = myReader["Optional01Label"].ToString();
             eventLabels[1] = myReader["Optional02Label"].ToString();
@@ -289,14 +289,14 @@ namespace ScanningFramework
       {
          string resourceTypeNumber = "";
 
-         SqlConnection conn = new SqlConnection(connectionString);
+         using SqlConnection conn = new SqlConnection(connectionString);
          SqlCommand cmd = conn.CreateCommand();
          conn.Open();
          cmd.CommandText = "SELECT [TypeNumber]   "
                            + "FROM [Telvefen].[dbo].[ResourceTypes] "
                            + " WHERE TypeDescription = @resourceType;";
          cmd.Parameters.AddWithValue("@resourceType", resourceType ?? "");
-         SqlDataReader myReader = cmd.ExecuteReader();
+         using SqlDataReader myReader = cmd.ExecuteReader();
          myReader.Read();
          resourceTypeNumber = myReader["TypeNumber"].ToString();
          myReader.Close();
@@ -444,14 +444,14 @@ namespace ScanningFramework
          string[] eventLabels = new string[6];
          try
          {
-            SqlConnection conn = new SqlConnection(connectionString);
+            using SqlConnection conn = new SqlConnection(connectionString);
             SqlCommand cmd = conn.CreateCommand();
             conn.Open();
             cmd.CommandText = "SELECT Optional01Label, Optional02Label, Optional03Label, Optional04Label, Optional05Label, Optional06Label  "
                               + "FROM CA_StandardEventLabel "
                               + " WHERE EventTypenumber = @eventType;";
             cmd.Parameters.AddWithValue("@eventType", eventType ?? "");
-            SqlDataReader myReader = cmd.ExecuteReader();
+            using SqlDataReader myReader = cmd.ExecuteReader();
             myReader.Read();
             eventLabels[0] = myReader["Optional01Label"].ToString();
             eventLabels[1] = myReader["Optional02Label"].ToString();
@@ -475,14 +475,14 @@ namespace ScanningFramework
 
          string eventTypeNumber = "";
 
-         SqlConnection conn = new SqlConnection(connectionString);
+         using SqlConnection conn = new SqlConnection(connectionString);
          SqlCommand cmd = conn.CreateCommand();
          conn.Open();
          cmd.CommandText = "SELECT [EventTypeNumber]   "
                            + "FROM [Telvefen].[dbo].[CA_EventTypes] "
                            + " WHERE TypeDescription = @eventType";
          cmd.Parameters.AddWithValue("@eventType", eventType ?? "");
-         SqlDataReader myReader = cmd.ExecuteReader();
+         using SqlDataReader myReader = cmd.ExecuteReader();
          myReader.Read();
          eventTypeNumber = myReader["EventTypeNumber"].ToString();
          myReader.Close();
@@ -573,14 +573,14 @@ namespace ScanningFramework
          string[] eventLabels = new string[6];
          try
          {
-            SqlConnection conn = new SqlConnection(connectionString);
+            using SqlConnection conn = new SqlConnection(connectionString);
             SqlCommand cmd = conn.CreateCommand();
             conn.Open();
             cmd.CommandText = "SELECT Optional01Label, Optional02Label, Optional03Label, Optional04Label, Optional05Label, Optional06Label  "
                               + "FROM SC_StandardEventLabel "
                               + " WHERE EventTypenumber = @eventType;";
             cmd.Parameters.AddWithValue("@eventType", eventType ?? "");
-            SqlDataReader myReader = cmd.ExecuteReader();
+            using SqlDataReader myReader = cmd.ExecuteReader();
             myReader.Read();
             eventLabels[0] = myReader["Optional01Label"].ToString();
             eventLabels[1] = myReader["Optional02Label"].ToString();
@@ -607,14 +607,14 @@ namespace ScanningFramework
 
          string eventTypeNumber = "";
 
-         SqlConnection conn = new SqlConnection(connectionString);
+         using SqlConnection conn = new SqlConnection(connectionString);
          SqlCommand cmd = conn.CreateCommand();
          conn.Open();
          cmd.CommandText = "SELECT [EventTypeNumber]   "
                            + "FROM [Telvefen].[dbo].[SC_EventTypes] "
                            + " WHERE TypeName = @eventType";
          cmd.Parameters.AddWithValue("@eventType", eventType ?? "");
-         SqlDataReader myReader = cmd.ExecuteReader();
+         using SqlDataReader myReader = cmd.ExecuteReader();
          myReader.Read();
          eventTypeNumber = myReader["EventTypeNumber"].ToString();
          myReader.Close();
@@ -632,13 +632,13 @@ namespace ScanningFramework
          string locationIDNumber = "0";
          try
          {
-            SqlConnection conn = new SqlConnection(connectionString);
+            using SqlConnection conn = new SqlConnection(connectionString);
             SqlCommand cmd = conn.CreateCommand();
             conn.Open();
             cmd.CommandText = "SELECT LocationIdNum   "
                               + "FROM IpToLocation "
                               + " WHERE " + ip.ToString() + " BETWEEN StartNum AND EndNum";
-            SqlDataReader myReader = cmd.ExecuteReader();
+            using SqlDataReader myReader = cmd.ExecuteReader();
             myReader.Read();
             locationIDNumber = myReader["LocationIdNum"].ToString();
             myReader.Close();

@@ -130,6 +130,33 @@ public class SQlFunctionsTests
         Assert.False(sql.getScanStatus("6"));
     }
 
+    private int OpenHandles()
+    {
+        int n = 0;
+        foreach (string fd in Directory.GetFiles("/proc/self/fd"))
+            if (new FileInfo(fd).LinkTarget == dbFile)
+                n++;
+        return n;
+    }
+
+    [Fact]
+    public void FailedLookupsCloseTheirConnections()
+    {
+        Assert.Equal("", sql.getAgentName(1));
+        int before = OpenHandles();
+
+        Assert.Equal("32768", sql.setCDEventTypeNumber("New type", "low"));
+        Assert.ThrowsAny<Exception>(() => sql.getCAeventTypeNumber("unknown"));
+        Assert.ThrowsAny<Exception>(() => sql.getSCEventTypeNumber("unknown"));
+        Assert.ThrowsAny<Exception>(() => sql.getResourceTypeNumber("unknown"));
+        Assert.Null(sql.getCDEventLabels("1"));
+        Assert.Null(sql.getCAEventLabels("1"));
+        Assert.Null(sql.getSCEventLabels("1"));
+        Assert.Equal("0", sql.getLocationIDNumber(1));
+
+        Assert.Equal(before, OpenHandles());
+    }
+
     [Fact]
     public void AgentsResourcesAndLocations()
     {
