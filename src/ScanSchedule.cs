@@ -187,7 +187,7 @@ namespace ScanningFramework {
                     retval = DateTime.Now;
                 } else {
                     // get currentday
-                    if((item.scanStartTime.Hour < currentTime.Hour) || ((item.scanStartTime.Hour == currentTime.Hour) && (item.scanStartTime.Minute < currentTime.Minute))) {
+                    if((item.scanStartTime.Hour < currentTime.Hour) || ((item.scanStartTime.Hour == currentTime.Hour) && ((item.scanStartTime.Minute < currentTime.Minute) || ((item.scanStartTime.Minute == currentTime.Minute) && (item.scanStartTime.Second < currentTime.Second))))) {
                         currentTime = currentTime.AddDays(1.0);
                     }
 

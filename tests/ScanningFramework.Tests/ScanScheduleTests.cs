@@ -74,6 +74,18 @@ public class ScanScheduleTests
     }
 
     [Fact]
+    public void RecurringItemThatRanThisMinuteWaitsForTomorrow()
+    {
+        if (DateTime.Now.Second == 0)
+            System.Threading.Thread.Sleep(1000);
+        DateTime now = DateTime.Now;
+        ScanScheduleItem item = Item("r", Run.RunRecurring);
+        item.scanStartTime = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0);
+
+        Assert.Equal(item.scanStartTime.AddDays(1), new ScanSchedule().getNextSchedTime(item, false));
+    }
+
+    [Fact]
     public void SerializedSchedulesComeBack()
     {
         ScanSchedule schedule = new ScanSchedule();
