@@ -194,8 +194,9 @@ namespace ScanningFramework
             String rval = "[EVENT]|";
 
             rval += this.resourceType.ToString() + "|";
-            rval += this.resourceName + "|";
-            rval += this.value + "|";
+            // the name and value are cleaned as the optional fields are, to keep one line and its columns
+            rval += (this.resourceName ?? "").Replace("|", ":").Replace('\r', ' ').Replace('\n', ' ').Replace('\t', ' ') + "|";
+            rval += (this.value ?? "").Replace("|", ":").Replace('\r', ' ').Replace('\n', ' ').Replace('\t', ' ') + "|";
             rval += this.createTime.ToString() + "|";
             rval += this.modifyTime.ToString() + "|";
             rval += this.accessTime.ToString() + "|";

@@ -7,13 +7,16 @@ public class StandardEventTests
     private static readonly DateTime When = new DateTime(2026, 1, 2, 3, 4, 5);
 
     [Fact]
-    public void GetRecordCleansTheOptionalFields()
+    public void GetRecordCleansTheNameValueAndOptionalFields()
     {
         StandardEvent se = new StandardEvent(StandardEvent.ResourceType.File, "/tmp/a", "ssn",
             When, When, When, new[] { "a|b", "line1\r\nline2" });
         string d = When.ToString();
 
         Assert.Equal("[EVENT]|File|/tmp/a|ssn|" + d + "|" + d + "|" + d + "|a:b|line1  line2|||||", se.getRecord());
+
+        se = new StandardEvent(StandardEvent.ResourceType.File, "/tmp/a|b\nc", "x|y\r\n", When, When, When);
+        Assert.Equal("[EVENT]|File|/tmp/a:b c|x:y  |" + d + "|" + d + "|" + d + "|||||||", se.getRecord());
     }
 
     [Fact]
