@@ -77,14 +77,14 @@ namespace ScanningFramework
 
                                 // grab the config data from the file based upon
                                 // the parameter name
-                                int tmpInt = getConfigSettingInt(cfgName, fileName);
+                                int? tmpInt = getConfigSettingInt(cfgName, fileName);
 
-                                // -1 is used to signal a problem converting to a integer //
-                                if (tmpInt == -1)
+                                // null is used to signal a problem converting to a integer //
+                                if (tmpInt == null)
                                     break;
 
                                 if (!settings.ContainsKey(cfgName))
-                                    settings.Add(cfgName, tmpInt);
+                                    settings.Add(cfgName, tmpInt.Value);
                                 break;
 
                             case ConfigSetting.DataType.charString:
@@ -240,10 +240,10 @@ namespace ScanningFramework
         }
 
         // read integer from configuration file
-        private int getConfigSettingInt(String attrName, String fileName)
+        private int? getConfigSettingInt(String attrName, String fileName)
         {
             // The file is read again on every call, once per setting.
-            int rval = -1;		// signals error
+            int? rval = null;		// signals error
 
             try
             {
