@@ -18,7 +18,7 @@ namespace ScanningFramework
 			String rval = outPath;
 
 			// encrypt the file and put it into the temp directory with desired name //
-			Archive archive = new Archive ();
+			using Archive archive = new Archive ();
 			archive.Comment="";
 			archive.CompressionLevel = CompressionLevel.Normal;
 			archive.DefaultEncryption = Encryption.AES256;
@@ -47,7 +47,7 @@ namespace ScanningFramework
 
 			String rval = "";
 
-            Archive archive = new Archive();
+            using Archive archive = new Archive();
             archive.Open(inPath);
             archive.Password = inPassword;
 			archive.DefaultEncryption = Encryption.AES256;
@@ -79,7 +79,7 @@ namespace ScanningFramework
         {
             String absPath = outPutArchive;
 
-            Archive archive = new Archive();
+            using Archive archive = new Archive();
 
             archive.Comment = "";
             archive.CompressionLevel = CompressionLevel.Normal;
@@ -114,7 +114,7 @@ namespace ScanningFramework
         {
             String absPath = outPutArchive;
 
-            Archive archive = new Archive();
+            using Archive archive = new Archive();
             archive.Open(existingArchive);
 
             archive.Comment = "";
@@ -151,7 +151,7 @@ namespace ScanningFramework
             try
             {
 
-                Archive archive = new Archive();
+                using Archive archive = new Archive();
                 archive.Open(existingArchive);
 
                 archive.Comment = "";

@@ -61,9 +61,9 @@ namespace ScanningFramework
             {
                 try
                 {
-                    FileStream fs = new FileStream(Path.Combine(logDir, "Info-" + moduleName + ".log"),
+                    using FileStream fs = new FileStream(Path.Combine(logDir, "Info-" + moduleName + ".log"),
                         FileMode.Append, FileAccess.Write);
-                    StreamWriter sw = new StreamWriter(fs);
+                    using StreamWriter sw = new StreamWriter(fs);
                     // The timestamp uses the short date and time formats of the current culture,
                     // so there are no seconds and the layout varies by machine locale.
                     sw.WriteLine(DateTime.Now.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() +
