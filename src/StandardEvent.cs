@@ -37,7 +37,7 @@ namespace ScanningFramework
             int curCount = 0;
             foreach (byte b in origValue)
             {
-                tmp += String.Format("{0:x2}", Convert.ToUInt32(((int)b).ToString()));
+                tmp += String.Format("{0:x2}", b);
                 if ((++curCount) > stringLen)
                 {
                     // append hex string to list that we are building up //
