@@ -32,10 +32,10 @@ namespace ScanningFramework
          this.eventName = eventName;
          this.priority = priority;
          htExpireDelete = new Hashtable();
-         optFieldLabel = new string[6];
+         optFieldLabel = new string[StandardEvent.NUM_OPTIONAL_FIELDS];
          // Labels start as empty strings so getResults can call Replace on every slot without a
          // null check.
-         for (int i = 0; i < 6; i++)
+         for (int i = 0; i < StandardEvent.NUM_OPTIONAL_FIELDS; i++)
          {
             optFieldLabel[i] = "";
          }
@@ -51,8 +51,8 @@ namespace ScanningFramework
          this.eventName = eventName;
          this.priority = priority;
          htExpireDelete = new Hashtable();
-         this.optFieldLabel = new string[6];
-         for (int i = 0; i < 6; i++)
+         this.optFieldLabel = new string[StandardEvent.NUM_OPTIONAL_FIELDS];
+         for (int i = 0; i < StandardEvent.NUM_OPTIONAL_FIELDS; i++)
          {
             this.optFieldLabel[i] = "";
          }
@@ -63,7 +63,7 @@ namespace ScanningFramework
             // array are copied as is and would make getResults throw.
             foreach (string label in optFieldLabel)
             {
-               if (fieldNum < 6)
+               if (fieldNum < StandardEvent.NUM_OPTIONAL_FIELDS)
                {
                   this.optFieldLabel[fieldNum++] = label;
                }
@@ -80,7 +80,7 @@ namespace ScanningFramework
       {
          bool success = false;
 
-         if ((label != null) && (fieldNum > 0) && (fieldNum <= 6))
+         if ((label != null) && (fieldNum > 0) && (fieldNum <= StandardEvent.NUM_OPTIONAL_FIELDS))
          {
             optFieldLabel[fieldNum - 1] = label;
             success = true;
@@ -125,7 +125,7 @@ namespace ScanningFramework
             list.Add("[MODULE-DEF]|" + moduleName + "|" + moduleType.ToString() + "|");
             list.Add("[EVENT-DEF]|" + eventName + "|" + priority.ToString() + "|");
             string optLabelEntry = "[OPT-LABEL-DEF]|";
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < StandardEvent.NUM_OPTIONAL_FIELDS; i++)
             {
                // A pipe inside a label would split the field, so it becomes a colon; six labels
                // give seven pipes after the tag.
