@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using ScanningFramework;
 
 namespace ScanningFramework {
 
@@ -116,8 +115,6 @@ namespace ScanningFramework {
         /// the choice between equally due items has no fixed order.
         /// </summary>
         public ScanScheduleItem getEarliestSchedule() {
-            DateTime currentTime = DateTime.Now;
-
             ScanScheduleItem earliestSched = new ScanScheduleItem();
             int earliestSeconds = Int32.MaxValue;
 
@@ -174,11 +171,9 @@ namespace ScanningFramework {
                 // On system start, a startup schedule runs 15 minutes later if today is one of its
                 // days. Otherwise it is pushed ten years out so it never comes up as earliest.
                 if(isSystemStart && isDayValid(item, currentTime.DayOfWeek)) {
-                    retval = DateTime.Now;
-                    retval = retval.AddMinutes(15.0);
+                    retval = DateTime.Now.AddMinutes(15.0);
                 } else {
-                    retval = DateTime.Now;
-                    retval = retval.AddYears(10);
+                    retval = DateTime.Now.AddYears(10);
                 }
             } else {
                 // A RunOnce item whose time has already passed today, on a valid day, is due now
@@ -348,8 +343,7 @@ namespace ScanningFramework {
                 // swallowed, so the caller gets no sign that a save failed.
                 s = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None);
                 formatter.Serialize(s, alSchedules);
-            } catch(Exception e) {
-                string message = e.Message;
+            } catch {
             } finally {
                 if(s != null) {
                     s.Close();
