@@ -211,8 +211,8 @@ namespace ScanningFramework
 
       /// <summary>
       /// Looks the type up first and only inserts when the lookup yields nothing. Custom numbers
-      /// start above 32767: with no custom rows MAX returns NULL, Convert gives 0, and the first
-      /// new number is 1.
+      /// start above 32767: with no custom rows MAX returns NULL, Convert throws, and the first
+      /// new number is 32768.
       /// </summary>
       public string setCDEventTypeNumber(string eventType, string priority)
       {
@@ -430,7 +430,6 @@ namespace ScanningFramework
          cmd.Parameters.AddWithValue("@eventTypeNumber", eventTypeNumber ?? "");
          cmd.Parameters.AddWithValue("@resourceTypeNumber", resourceTypeNumber ?? "");
          cmd.CommandTimeout = 1800;
-         cmd.CommandTimeout = 1800;
          numAffected = cmd.ExecuteNonQuery();
          conn.Close();
          return numAffected;
@@ -533,7 +532,6 @@ namespace ScanningFramework
                InsertCMD.Parameters.AddWithValue("@eventType", eventType ?? "");
                InsertCMD.CommandTimeout = 1800;
                InsertCMD.ExecuteNonQuery();
-               InsertCMD.CommandTimeout = 1800;
                InsertCMD.Dispose();
                eventTypeNumber = maxEventTypeNumber.ToString();
             }
